@@ -47,10 +47,10 @@ public static class Host
                 if (!target)
                     return "no object " + words[1] + "\n" + Hud();
                 // A board object is pointed at where the camera shows it, a UI object where it is.
-                Input.mousePosition = target.GetComponent<Collider>() ? MainCamera().WorldToScreenPoint(target.transform.position) : target.transform.position;
+                Glide(target.GetComponent<Collider>() ? MainCamera().WorldToScreenPoint(target.transform.position) : target.transform.position);
                 break;
             case "mouse":
-                Input.mousePosition = new Vector3(n, m, 0);
+                Glide(new Vector3(n, m, 0));
                 break;
             case "click":
                 Input.SetMouseButton(true);
@@ -76,6 +76,17 @@ public static class Host
     static bool Number(string word, out float value)
     {
         return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+    }
+
+    // The mouse goes there as a hand moves it, a short step a frame, so what it drags keeps up.
+    static void Glide(Vector3 to)
+    {
+        Vector3 from = Input.mousePosition;
+        int steps = (int)Math.Ceiling(Math.Max(Math.Abs(to.x - from.x), Math.Abs(to.y - from.y)) / 40);
+        for (int i = 1; i <= steps; i++) {
+            Input.mousePosition = from + (to - from) * ((float)i / steps);
+            Engine.Frame();
+        }
     }
 
     static void Frames(int count)
