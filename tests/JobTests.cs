@@ -103,9 +103,9 @@ public class JobTests
         Play("point Button_Roi_Bleu");
         Assert.Null(GameObject.Find("NewCard"));
         Assert.Equal(1, GameObject.Find("Button_Assassin_Bleu").GetComponent<Image>().color.a);
-        Play("click", "wait 30");
+        Play("click");
         Assert.False(GameObject.Find("MainScript").GetComponent<MainScript>().IsPlacing());
-        Assert.True(GameObject.Find("Button_Roi_Bleu").transform.position.y > 60);
+        Assert.True(GameObject.Find("Button_Roi_Bleu").transform.position.y > 100);
 
         Play("point Button_Roi_Bleu", "click", "point EP(-22,-1,0)", "click");
         Assert.Equal(7, Card("C(-22,0,0)").Value);

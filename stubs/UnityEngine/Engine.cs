@@ -136,7 +136,7 @@ namespace UnityEngine
 
         static IEnumerable<Transform> DrawOrder(IEnumerable<Transform> transforms)
         {
-            foreach (Transform t in transforms.Where(t => t.gameObject.activeSelf).ToList()) {
+            foreach (Transform t in transforms.Where(t => t.gameObject.active).ToList()) {
                 yield return t;
                 foreach (Transform child in DrawOrder(t.children))
                     yield return child;
@@ -254,27 +254,28 @@ namespace UnityEngine
         {
             Vector3 cam = transform.position;
             float k = cam.y / 1000;
-            return new Ray(new Vector3(cam.x + (pos.x - Screen.width / 2f) * k, cam.y, cam.z + (pos.y - Screen.height / 2f) * k), new Vector3(0, -1, 0));
+            return new Ray(new Vector3(cam.x + (pos.x - Screen.width / 2f) * k, cam.y, cam.z + (pos.y - Screen.height / 2f) * k));
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 cam = transform.position;
             float k = cam.y / 1000;
-            return new Vector3(Screen.width / 2f + (position.x - cam.x) / k, Screen.height / 2f + (position.z - cam.z) / k, cam.y - position.y);
+            return new Vector3(Screen.width / 2f + (position.x - cam.x) / k, Screen.height / 2f + (position.z - cam.z) / k, 0);
         }
     }
 
+    /// <summary>
+    /// Straight down from its origin.
+    /// </summary>
     public struct Ray
     {
-        public Ray(Vector3 origin, Vector3 direction)
+        public Ray(Vector3 origin)
         {
             this.origin = origin;
-            this.direction = direction;
         }
 
         public Vector3 origin { get; private set; }
-        public Vector3 direction { get; private set; }
     }
 
     public struct RaycastHit

@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -82,8 +83,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool destroyed;
-        bool active = true;
+        internal bool destroyed, active = true;
 
         public GameObject(string name) : this(name, true)
         {
@@ -99,9 +99,7 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public bool activeSelf { get { return active; } }
-
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
@@ -152,7 +150,7 @@ namespace UnityEngine
             }
             foreach (Component component in components.Where(c => !(c is Transform))) {
                 for (Type type = component.GetType(); type != typeof(Component); type = type.BaseType) {
-                    foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)) {
+                    foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                         if (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
                             field.SetValue(map[component], CopyValue(field.GetValue(component), map));
                     }
