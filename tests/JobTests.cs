@@ -12,7 +12,7 @@ public class JobTests
     // Placements in grid steps, players taking turns from Bleu. In phase 2: Bleu's Larme disables
     // Rouge's Mage, Rouge's Larme Bleu's Mage; Bleu's Arbre keeps its Elephant and Roi; Rouge's
     // Tour stands between Bleu's Sacrifice and Rouge's Roi; Bleu's Assassin can kill Rouge's Mage,
-    // and Rouge's Elephant and Bleu's Brasier with it.
+    // which cuts Rouge's Elephant and Bleu's Brasier off.
     const string Fights = "Assassin 1 0, Mage 2 0, Sacrifice -1 0, Assassin -2 0, Tour 0 1, Tour -1 1, Larme 1 1, Arbre 0 -1, Mage -2 -1, Brasier 1 -1, Elephant -2 1, Elephant 3 0, Brasier 4 0, Larme -3 -1, Arbre -3 1, Roi -1 2, Roi -2 2, Sacrifice -3 0";
     // Bleu's Brasier beside Rouge's, whose Assassin above is kept by its Arbre; the two Larmes
     // stand side by side.
@@ -20,7 +20,6 @@ public class JobTests
     // Bleu's Elephant before a line of two Rouge cards, its Mage in line with Rouge's Tour and Roi,
     // its Roi above the Source with a free place above it.
     const string Moves = "Elephant 1 0, Assassin 2 0, Mage -1 0, Tour -2 0, Roi 0 1, Roi -3 0, Sacrifice -1 -1, Larme 0 -1, Larme 1 -1, Mage 3 0, Tour -1 1, Arbre -2 1, Arbre 1 1, Elephant 2 1, Assassin -3 -1, Brasier 2 -1, Brasier 3 1, Sacrifice -2 -1";
-
     // Bleu's cards left of the Source, its Assassin above it; Rouge's hang on the Source through
     // its Mage alone, right of the Source.
     const string Apart = "Assassin 0 1, Mage 1 0, Arbre -1 0, Roi 2 0, Brasier 0 -1, Elephant 3 0, Elephant -1 1, Larme 2 1, Larme -1 -1, Tour 2 -1, Mage -2 0, Sacrifice 3 1, Roi 0 2, Arbre 3 -1, Sacrifice -2 1, Assassin 4 0, Tour -2 -1, Brasier 4 1";
