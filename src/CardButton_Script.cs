@@ -88,8 +88,9 @@ public class CardButton_Script : MonoBehaviour
 	}
 	public void SelectCard()
 	{
-		// A second click, or a pending NewCard, goes to the else branch, which undoes the
-		// selection and hands the click to NewCard when one exists.
+		// A second click on the selected card goes to the else branch, which undoes the
+		// selection and hands the click to NewCard when one exists; a click on another card
+		// while one is held does nothing.
 		if(!Selected && GameObject.Find("MainScript").GetComponent<MainScript>().CanPlay() && !GameObject.Find("NewCard"))
 		{
 			GameObject.Find("MainScript").GetComponent<MainScript>().PreventPlay();
@@ -100,7 +101,7 @@ public class CardButton_Script : MonoBehaviour
 			GameObject.Find("MainScript").GetComponent<MainScript>().SetCard(Value);
 			ShowEffect();
 		}
-		else
+		else if(Selected)
 		{
 			if(GameObject.Find("NewCard"))
 				GameObject.Find("NewCard").GetComponent<NewCard_Script>().OnClick();

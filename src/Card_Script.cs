@@ -113,6 +113,9 @@ public class Card_Script : MonoBehaviour {
 	/// are disabled and nothing else is.
 	/// </summary>
 	public void ApplyPassiveEffect() {
+		if (!Enabled) {
+			return;
+		}
 		if (Value == 1) {
 			GameObject		card;
 

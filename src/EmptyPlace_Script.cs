@@ -31,7 +31,7 @@ public class EmptyPlace_Script : MonoBehaviour
 
             // Only one preview may exist at a time; the "NewCard" lookup keeps repeated frames
             // from spawning duplicates.
-            if (MainScript.GetComponent<MainScript>().IsPlacing() && GameObject.Find("NewCard") == null) {
+            if (IsViewed && MainScript.GetComponent<MainScript>().IsPlacing() && GameObject.Find("NewCard") == null) {
                 CreateCard();
                 // The hand button is hidden while its preview is shown, and shown again when the
                 // preview is removed.

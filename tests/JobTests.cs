@@ -23,6 +23,9 @@ public class JobTests
     // Bleu's cards left of the Source, its Assassin above it; Rouge's hang on the Source through
     // its Mage alone, right of the Source.
     const string Apart = "Assassin 0 1, Mage 1 0, Arbre -1 0, Roi 2 0, Brasier 0 -1, Elephant 3 0, Elephant -1 1, Larme 2 1, Larme -1 -1, Tour 2 -1, Mage -2 0, Sacrifice 3 1, Roi 0 2, Arbre 3 -1, Sacrifice -2 1, Assassin 4 0, Tour -2 -1, Brasier 4 1";
+    // Rouge's Larme is placed before Bleu's Arbre, which Bleu's Mage can swap with the Elephant
+    // between the Larme and Bleu's Roi.
+    const string Order = "Roi 1 0, Larme 0 1, Elephant 1 1, Assassin -1 0, Mage 2 0, Brasier -2 0, Arbre -1 -1, Elephant -3 0, Larme 3 0, Mage -4 0, Brasier 4 0, Roi -2 1, Assassin 3 1, Sacrifice -3 1, Sacrifice 4 1, Tour -4 1, Tour 2 -1, Arbre -2 -1";
 
     public JobTests()
     {
@@ -198,6 +201,16 @@ public class JobTests
         Assert.Equal(2, Card("C(22,0,0)").Value);
         Assert.Equal(4, Card("C(44,0,0)").Value);
         Assert.Equal(7, Card("C(-66,0,0)").Value);
+    }
+
+    [Fact]
+    public void AnArbreSwappedBesideAnEnemyLarmeProtectsNoOne()
+    {
+        Place(Order);
+        Assert.StartsWith("Joueur : 2", Play("point C(44,0,0)", "click", "point C(-22,0,-22)", "click", "point C(22,0,22)", "click"));
+        Assert.Equal(1, Card("C(22,0,22)").Value);
+        Assert.False(Card("C(22,0,22)").IsEnabled());
+        Assert.True(Card("C(22,0,0)").IsKillable());
     }
 
     [Fact]
