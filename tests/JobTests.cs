@@ -24,7 +24,7 @@ public class JobTests
     // its Mage alone, right of the Source.
     const string Apart = "Assassin 0 1, Mage 1 0, Arbre -1 0, Roi 2 0, Brasier 0 -1, Elephant 3 0, Elephant -1 1, Larme 2 1, Larme -1 -1, Tour 2 -1, Mage -2 0, Sacrifice 3 1, Roi 0 2, Arbre 3 -1, Sacrifice -2 1, Assassin 4 0, Tour -2 -1, Brasier 4 1";
     // Rouge's Larme is placed before Bleu's Arbre, which Bleu's Mage can swap with the Elephant
-    // between the Larme and Bleu's Roi.
+    // that stands beside both the Larme and Bleu's Roi.
     const string Order = "Roi 1 0, Larme 0 1, Elephant 1 1, Assassin -1 0, Mage 2 0, Brasier -2 0, Arbre -1 -1, Elephant -3 0, Larme 3 0, Mage -4 0, Brasier 4 0, Roi -2 1, Assassin 3 1, Sacrifice -3 1, Sacrifice 4 1, Tour -4 1, Tour 2 -1, Arbre -2 -1";
 
     public JobTests()
