@@ -15,8 +15,7 @@ public class CardButton_Script : MonoBehaviour
 	void Start ()
 	{
 		// Scale grows with screen width: 1920 pixels gives 0.5 + 0.48 = 0.98.
-		Vector3 newscale = new Vector3(0.5f + (Screen.width)/4000f,0.5f + (Screen.width/4000f),0);
-		transform.localScale = newscale;
+		transform.localScale = new Vector3(0.5f + Screen.width/4000f,0.5f + Screen.width/4000f,0);
 		
 		List<byte> Cards = transform.parent.GetComponent<CreateCardInHand>().CardInHand;
 		Color = transform.parent.GetComponent<CreateCardInHand>().Color;
@@ -65,8 +64,8 @@ public class CardButton_Script : MonoBehaviour
 		// this runs every frame.
 		if(transform.position.x != Screen.width/9*x && !place && !moving)
 		{
-			transform.Translate(Time.deltaTime*-(transform.position.x-Screen.width/9*(x)),0,0);
-			transform.rotation = new Quaternion(transform.rotation.x,transform.rotation.y,(4.5f-(float)x)*0.015f,transform.rotation.w);
+			transform.Translate(Time.deltaTime*-(transform.position.x-Screen.width/9*x),0,0);
+			transform.rotation = new Quaternion(transform.rotation.x,transform.rotation.y,(4.5f-x)*0.015f,transform.rotation.w);
 		}
 
 		if(transform.position.y != Screen.height/(y+7) && !moving && !place)

@@ -49,10 +49,10 @@ public class CreateCardInHand : MonoBehaviour {
 		// Nine buttons, i from 1 to 9; centre distance |i-4.5| raises the middle ones, e.g. i=5
 		// gives height/7.5 and i=1 gives height/10.5.
 		for (byte i = 1; i < 10; i++) {
-			btn_size = (float)System.Math.Abs(-4.5f + i);
+			btn_size = System.Math.Abs(-4.5f + i);
 			Instantiate(CardButton, 
-				new Vector3((float)(Screen.width / 9 * i), Screen.height / (btn_size + 7), 0.0f),
-				new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z + (4.5f - (float)i) * 0.015f, 
+				new Vector3(Screen.width / 9 * i, Screen.height / (btn_size + 7), 0.0f),
+				new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z + (4.5f - i) * 0.015f, 
 				transform.rotation.w), transform);
 		}
 	}
