@@ -129,7 +129,7 @@ public class Card_Script : MonoBehaviour {
 			}
 		}
 		if (Value == 5) {
-			bool	has_bonus = false;
+			bool	cancelled = false;
 			foreach (Vector3 cPos in Voisins) {
 				GameObject		card = GameObject.Find("C(" + cPos.x.ToString() + "," + cPos.y.ToString() + "," + cPos.z.ToString() + ")");
 				if (card != null && card.GetComponent<Card_Script>().Value == 5) {
@@ -137,10 +137,10 @@ public class Card_Script : MonoBehaviour {
 					card.GetComponent<Card_Script>().Disable();
 					Enabled = false;
 					Applicated = false;
-					has_bonus = true;
+					cancelled = true;
 				}
 			}
-			if (!has_bonus) {
+			if (!cancelled) {
 				foreach (Vector3 cPos in Voisins) {
 					GameObject card = GameObject.Find("C(" + cPos.x.ToString() + "," + cPos.y.ToString() + "," + cPos.z.ToString() + ")");
 					if (card != null && card.GetComponent<Card_Script>().Value != 0 && card.GetComponent<Card_Script>().Color != Color) {
@@ -479,8 +479,8 @@ public class Card_Script : MonoBehaviour {
 		foreach (Vector3 pos in Voisins) {
 			string		card_name = "C(" + pos.x.ToString() + ",0," + pos.z.ToString() + ")";
 			if (GameObject.Find(card_name)) {
-				string		bd_card = GameObject.Find(card_name).GetComponent<Card_Script>().Color.ToString() + " " + GameObject.Find(card_name).GetComponent<Card_Script>().Value.ToString();
-				if (!MainScript.GetComponent<MainScript>().ConnectedCard.Contains(bd_card)) {
+				string		card_key = GameObject.Find(card_name).GetComponent<Card_Script>().Color.ToString() + " " + GameObject.Find(card_name).GetComponent<Card_Script>().Value.ToString();
+				if (!MainScript.GetComponent<MainScript>().ConnectedCard.Contains(card_key)) {
 					GameObject.Find(card_name).GetComponent<Card_Script>().ConnectCard();
 				}
 			}

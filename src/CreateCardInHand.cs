@@ -44,14 +44,14 @@ public class CreateCardInHand : MonoBehaviour {
     	}
     }
 	public void CreateHand() {
-		float btn_size;
+		float centre_distance;
 
 		// Nine buttons, i from 1 to 9; centre distance |i-4.5| raises the middle ones, e.g. i=5
 		// gives height/7.5 and i=1 gives height/10.5.
 		for (byte i = 1; i < 10; i++) {
-			btn_size = System.Math.Abs(-4.5f + i);
+			centre_distance = System.Math.Abs(-4.5f + i);
 			Instantiate(CardButton, 
-				new Vector3(Screen.width / 9 * i, Screen.height / (btn_size + 7), 0.0f),
+				new Vector3(Screen.width / 9 * i, Screen.height / (centre_distance + 7), 0.0f),
 				new Quaternion(transform.rotation.x, transform.rotation.y, transform.rotation.z + (4.5f - i) * 0.015f, 
 				transform.rotation.w), transform);
 		}

@@ -129,26 +129,26 @@ public class MainScript : MonoBehaviour
     private void CheckWin() {
         byte highest = 0;
         bool hasWon = false;
-        List<byte> sec = new List<byte>();
+        List<byte> previous = new List<byte>();
         
         foreach (KeyValuePair<byte, byte> entry in Card_Count)
         {
             if (entry.Value == 0) {
                 hasWon = true;
             }
-            // sec holds the previous entry as [key, count]; with two colors this compares the
-            // first count to the second, e.g. {1:3, 2:5} gives 2.
-            if (sec.Count > 0) {
-                if (entry.Value == sec[1])
+            // previous holds the entry before this one as [key, count]; with two colors this
+            // compares the first count to the second, e.g. {1:3, 2:5} gives 2.
+            if (previous.Count > 0) {
+                if (entry.Value == previous[1])
                     highest = 0;
-                else if(entry.Value > sec[1])
+                else if(entry.Value > previous[1])
                     highest = entry.Key;
-                else if(entry.Value < sec[1])
-                    highest = sec[0];
+                else if(entry.Value < previous[1])
+                    highest = previous[0];
             }
-            sec.Clear();
-            sec.Add(entry.Key);
-            sec.Add(entry.Value);
+            previous.Clear();
+            previous.Add(entry.Key);
+            previous.Add(entry.Value);
         }
 
         if (ColorPassed.Count == ColorList.Count) {
